@@ -15,7 +15,7 @@ public class RubParticle : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D coll)
 	{
 
-		if (mGameSceneScript != null && !mGameSceneScript.mIsImmortal && coll.gameObject.tag == "Obstacle") {
+		if ((mGameSceneScript == null || !mGameSceneScript.mIsImmortal) && coll.gameObject.tag == "Obstacle") {
 			mParticleSystem.SetActive (true);
 
 			if(Application.loadedLevelName == "GameScene")mGameSceneScript.mDragCounter ++;
@@ -32,7 +32,7 @@ public class RubParticle : MonoBehaviour {
 	{
 
 
-		if (mGameSceneScript != null && !mGameSceneScript.mIsImmortal && coll.gameObject.tag == "Obstacle") {
+		if ((mGameSceneScript == null || !mGameSceneScript.mIsImmortal) && coll.gameObject.tag == "Obstacle") {
 			mParticleSystem.SetActive (false);
 
 			if(Application.loadedLevelName == "GameScene")	mGameSceneScript.mDragCounter --;

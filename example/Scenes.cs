@@ -120,8 +120,7 @@ public static class Scenes {
 		player.mGameEndedScript = GameEnded();
 		player.mPlayerTween = tutorial.Player.AddComponent<TweenPosition>();
 		player.mPlayerTween.enabled = false;
-		player.mFingerTween = new GameObject("FingerTween");
-		player.mFingerTween.transform.parent = tutorial.finger.transform;
+		player.mFingerTween = Child("FingerTween", tutorial.finger);
 		player.mFingerTween.AddComponent<SpriteRenderer>();
 		player.mFingerPositionTween = player.mFingerTween.AddComponent<TweenPosition>();
 		player.mFingerAlphaTween = player.mFingerTween.AddComponent<TweenAlpha>();

@@ -277,7 +277,7 @@ public static class Scenes {
 		return finger;
 	}
 
-	// Fa with a sprite and a collider; the first one has its two rub colliders and their particles
+	// Fa with a sprite and a collider, shown or hidden, and with rubs its two rub colliders and their particles
 	static GameObject Player(GameObject main, bool shown, bool rubs) {
 		GameObject player = Child("Player", main);
 		player.transform.localPosition = new Vector3(0f, -1f, 0f);

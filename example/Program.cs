@@ -9,6 +9,11 @@ public static class Program {
 
 	public static int Main(string[] args) {
 		string scene = args.Length > 0 ? args[0] : "";
+		if (scene == "GameScene" || scene == "TutorialScene") {
+			// The game boots in the intro: its first frame signs in and sets the device language
+			Scenes.BuildIntroScene();
+			Engine.Step(1f / 60f);
+		}
 		if (scene == "IntroScene")
 			Scenes.BuildIntroScene();
 		else if (scene == "GameScene")

@@ -343,11 +343,18 @@ public static class Scenes {
 		player.SendMessage("OnCollisionStay2D", collision);
 	}
 
-	// The intro's warning button is clicked
+	// The button shown is clicked: the intro's warning button, or the restart on GameScene's game-ended panel,
+	// after which GameScene is built again at the same level, as Unity loads the scene that LoadLevel names
 	public static void Click() {
 		foreach (IntroSceneScript intro in Object.FindObjectsOfType<IntroSceneScript>()) {
 			if (intro.mWarningButton.activeInHierarchy)
 				intro.onWarningButtonClicked();
+		}
+		foreach (GameEndedScript gameEnded in Object.FindObjectsOfType<GameEndedScript>()) {
+			if (gameEnded.mGameSceneScript != null && gameEnded.mGameEndedPanel.activeInHierarchy) {
+				gameEnded.onRestartButtonClicked();
+				BuildGameScene(GameProperties.Level);
+			}
 		}
 	}
 

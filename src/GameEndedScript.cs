@@ -19,4 +19,9 @@ public class GameEndedScript : MonoBehaviour {
 			}
 		}
 	}
+
+	public void onRestartButtonClicked(){
+		mGameSceneScript.mBRestarting = true;
+		Application.LoadLevel("GameScene");
+	}
 }

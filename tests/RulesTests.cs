@@ -60,11 +60,10 @@ public class RulesTests : PlayTests {
 		}
 	}
 
-	// The parts as LevelGenerator names them when it builds them, in a run of that many parts from those used
-	static string[] Parts(int count, params int[] usedParts) {
+	// The parts as LevelGenerator names them when it builds them, in a run of that many parts from that start
+	static string[] Parts(int count, Action start) {
 		string output = Output(() => {
-			Scenes.BuildGameScene(1);
-			GameProperties.UsedParts.AddRange(usedParts);
+			start();
 			Engine.Run(1.5f);
 			for (int i = 1; i < count; i++) {
 				Scenes.Touch("BackTrigger");
@@ -77,7 +76,7 @@ public class RulesTests : PlayTests {
 
 	[Fact]
 	public void PartsComeThreeEasyThenThreeMediumThenHardWithNoRepeatInADifficulty() {
-		string[] parts = Parts(8);
+		string[] parts = Parts(8, () => Scenes.BuildGameScene(1));
 		Assert.Equal(8, parts.Length);
 		Assert.All(parts.Take(3), part => Assert.StartsWith("Easy", part));
 		Assert.All(parts.Skip(3).Take(3), part => Assert.StartsWith("Medium", part));
@@ -88,8 +87,14 @@ public class RulesTests : PlayTests {
 
 	[Fact]
 	public void AGameContinuedFromTheUsedPartsReplaysThemThenGoesOn() {
-		string[] parts = Parts(6, 2, 5, 1, 4);
-		Assert.Equal(new[] { "Easy2", "Easy5", "Easy1", "Medium4" }, parts.Take(4));
+		string[] first = Parts(4, () => Scenes.BuildGameScene(1));
+		// a crash, the game-ended panel and its restart button
+		string[] parts = Parts(6, () => {
+			Scenes.Crash(5f);
+			Engine.Run(2.5f);
+			Scenes.Click();
+		});
+		Assert.Equal(first, parts.Take(4));
 		Assert.All(parts.Skip(4), part => Assert.StartsWith("Medium", part));
 		Assert.Equal(3, parts.Skip(3).Distinct().Count());
 	}

@@ -186,7 +186,7 @@ public class GameSceneScript : MonoBehaviour {
 			if (mSpeed<mMaxSpeed){ 	
 				mSpeed = mSpeed * mSpeedMultiplier;
 			}else{
-				break;
+				continue;
 			}
 		}
 	}

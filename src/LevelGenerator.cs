@@ -458,7 +458,7 @@ public class LevelGenerator : MonoBehaviour {
 			}
 			//Get random texture index...
 			
-			int index = UnityEngine.Random.Range(0, mScalableTextures.Length);
+			int index = UnityEngine.Random.Range(0, textures.Length);
 			
 			if (mSetSpesificTexture) {
 				index = mSpesificTextureIndex;

@@ -32,10 +32,10 @@ public class RubParticle : MonoBehaviour {
 	{
 
 
-		if ((mGameSceneScript == null || !mGameSceneScript.mIsImmortal) && coll.gameObject.tag == "Obstacle") {
+		if (coll.gameObject.tag == "Obstacle") {
 			mParticleSystem.SetActive (false);
 
-			if(Application.loadedLevelName == "GameScene")	mGameSceneScript.mDragCounter --;
+			if(Application.loadedLevelName == "GameScene" && mGameSceneScript.mDragCounter > 0)	mGameSceneScript.mDragCounter --;
 			else if(Application.loadedLevelName == "TutorialScene") mTutorialSceneScript.mDragCounter--;
 		}
 

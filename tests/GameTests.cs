@@ -271,6 +271,14 @@ public class GameTests : PlayTests {
 			Engine.Run(20.1f);
 		}
 		Assert.True(textures.Count > 1);
+		// With fewer plain textures than scalable ones every change still comes, resetting the tiles
+		generator.mTextures = new Texture[] { generator.mTextures[0] };
+		Vector2 untouched = new Vector2(1f, 1f);
+		for (int i = 0; i < 3; i++) {
+			generator.mLeftPlane1.renderer.material.mainTextureScale = untouched;
+			Engine.Run(20.1f);
+			Assert.NotEqual(untouched, generator.mLeftPlane1.renderer.material.mainTextureScale);
+		}
 
 		generator = Game(4).GetComponent<LevelGenerator>();
 		Assert.True(generator.mLeftPlane1.renderer.material.mainTextureScale.x > 0.25f);

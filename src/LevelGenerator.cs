@@ -636,7 +636,7 @@ public class LevelGenerator : MonoBehaviour {
 		
 		int tileChangeCounter = 200;
 		
-		float addedScale = 0.6f / ((float)(tileChangeCounter - 100));
+		float addedScale = 0.6f / (tileChangeCounter - 100);
 		
 		bool isCycleEnded = false;
 
@@ -873,16 +873,16 @@ public class LevelGenerator : MonoBehaviour {
 				line2Extra[i] = new Vector3(40.0f, -5.0f, 0.0f);
 			} else if (i == line1Extra.Length - 1) {
 				line1Extra[i] = new Vector3(-40.0f,
-					(float)(mLine1[mLine1.Length - 1].y), 0.0f);
+					mLine1[mLine1.Length - 1].y, 0.0f);
 				
 				line2Extra[i] = new Vector3(40.0f,
-					(float)(mLine2[mLine2.Length - 1].y), 0.0f);
+					mLine2[mLine2.Length - 1].y, 0.0f);
 			} else {
-				line1Extra[i] = new Vector3((float)mLine1[i - 1].x,
-					(float)mLine1[i - 1].y, 0.0f);
+				line1Extra[i] = new Vector3(mLine1[i - 1].x,
+					mLine1[i - 1].y, 0.0f);
 				
-				line2Extra[i] = new Vector3((float)mLine2[i - 1].x, 
-					(float)mLine2[i - 1].y, 0.0f);
+				line2Extra[i] = new Vector3(mLine2[i - 1].x, 
+					mLine2[i - 1].y, 0.0f);
 			}
 		}
 			
@@ -892,17 +892,17 @@ public class LevelGenerator : MonoBehaviour {
 						
 			mBackTrigger1.transform.localPosition =
 				new Vector3(0.0f, 
-					(float)(mLine1[mLine1.Length - 1].y / 4.0f), 0.0f);
+					mLine1[mLine1.Length - 1].y / 4.0f, 0.0f);
 			
 			mBackTrigger1.SetActive(true);
 			
 			mFrontTrigger1.transform.localPosition =
 				new Vector3(0.0f,
-					(float)(mLine1[mLine1.Length - 1].y * 3.0f / 4.0f), 0.0f);
+					mLine1[mLine1.Length - 1].y * 3.0f / 4.0f, 0.0f);
 			
 			mFallTrigger1.transform.localPosition = 
 				new Vector3(0.0f,
-					(float)(mLine1[mLine1.Length - 1].y), 0.0f);
+					mLine1[mLine1.Length - 1].y, 0.0f);
 			
 			
 			//Set start and end planes to place precisely connected to drawn terrain...
@@ -910,18 +910,18 @@ public class LevelGenerator : MonoBehaviour {
 				
 				mStartPlane1.transform.localPosition = 
 					new Vector3(0.0f, 
-						(float)(mLine1[0].y - (mStartPlane1.renderer.bounds.size.y / 2.0f) + 9.0f),
+						mLine1[0].y - (mStartPlane1.renderer.bounds.size.y / 2.0f) + 9.0f,
 						-0.01f);
 			} else {
 				
 				mStartPlane1.transform.localPosition = 
 					new Vector3(0.0f, 
-						(float)(mLine1[0].y - (mStartPlane1.renderer.bounds.size.y / 2.0f) + 9.0f),
+						mLine1[0].y - (mStartPlane1.renderer.bounds.size.y / 2.0f) + 9.0f,
 						-0.01f);
 				
 				mEndPlane1.transform.localPosition = 
 					new Vector3(0.0f, 
-						(float)(mLine1[mLine1.Length - 1].y + (mStartPlane1.renderer.bounds.size.y / 2.0f)),
+						mLine1[mLine1.Length - 1].y + (mStartPlane1.renderer.bounds.size.y / 2.0f),
 						-0.01f);
 			}
 			
@@ -931,27 +931,27 @@ public class LevelGenerator : MonoBehaviour {
 
 			mBackTrigger2.transform.localPosition =
 				new Vector3(0.0f, 
-					(float)(mLine1[mLine1.Length - 1].y / 4.0f), 0.0f);
+					mLine1[mLine1.Length - 1].y / 4.0f, 0.0f);
 			
 			mBackTrigger2.SetActive(true);
 			
 			mFrontTrigger2.transform.localPosition =
 				new Vector3(0.0f,
-					(float)(mLine1[mLine1.Length - 1].y * 3.0f / 4.0f), 0.0f);
+					mLine1[mLine1.Length - 1].y * 3.0f / 4.0f, 0.0f);
 			
 			mFallTrigger2.transform.localPosition = 
 				new Vector3(0.0f,
-					(float)(mLine1[mLine1.Length - 1].y), 0.0f);
+					mLine1[mLine1.Length - 1].y, 0.0f);
 			
 			//Set start and end planes to place precisely connected to drawn terrain...
 			mStartPlane2.transform.localPosition = 
 				new Vector3(0.0f, 
-					(float)(mLine1[0].y - (mStartPlane2.renderer.bounds.size.y / 2.0f) + 9.0f),
+					mLine1[0].y - (mStartPlane2.renderer.bounds.size.y / 2.0f) + 9.0f,
 					-0.01f);
 			
 			mEndPlane2.transform.localPosition = 
 				new Vector3(0.0f, 
-					(float)(mLine1[mLine1.Length - 1].y + (mStartPlane2.renderer.bounds.size.y / 2.0f)),
+					mLine1[mLine1.Length - 1].y + (mStartPlane2.renderer.bounds.size.y / 2.0f),
 					-0.01f);
 		}
 		
@@ -1007,9 +1007,9 @@ public class LevelGenerator : MonoBehaviour {
 					(GameObject)Instantiate(mSpeedUpPrefab);
 				tempSpeedUpObject.transform.position = entry.Value;
 				tempSpeedUpObject.transform.position += new Vector3(0.0f,
-					(float)(mPartOffset * 
+					mPartOffset * 
 						(mLine1[mLine1.Length - 1].y + 
-								15.0f)),
+								15.0f),
 					mZOffset);
 				mCurrentPowerups.Add(tempSpeedUpObject);
 			} else if (entry.Key.Contains("Speeddown")) {
@@ -1018,9 +1018,9 @@ public class LevelGenerator : MonoBehaviour {
 					(GameObject)Instantiate(mSpeedDownPrefab);
 				tempSpeedDownObject.transform.position = entry.Value;
 				tempSpeedDownObject.transform.position += new Vector3(0.0f,
-					(float)(mPartOffset * 
+					mPartOffset * 
 						(mLine1[mLine1.Length - 1].y + 
-								15.0f)),
+								15.0f),
 					mZOffset);
 				
 				mCurrentPowerups.Add(tempSpeedDownObject);
@@ -1049,9 +1049,9 @@ public class LevelGenerator : MonoBehaviour {
 					
 					tempReverseMovementObject.transform.position = remaningPowerups[randomIndex].Value;
 					tempReverseMovementObject.transform.position += new Vector3(0.0f,
-							(float)(mPartOffset * 
+							mPartOffset * 
 						        (mLine1[mLine1.Length - 1].y + 
-								15.0f)),
+								15.0f),
 							mZOffset);
 					
 					mCurrentPowerups.Add(tempReverseMovementObject);
@@ -1061,9 +1061,9 @@ public class LevelGenerator : MonoBehaviour {
 					
 					tempReverseControlObject.transform.position = remaningPowerups[randomIndex].Value;
 					tempReverseControlObject.transform.position += new Vector3(0.0f,
-							(float)(mPartOffset * 
+							mPartOffset * 
 						        (mLine1[mLine1.Length - 1].y + 
-								15.0f)),
+								15.0f),
 							mZOffset);
 					
 					mCurrentPowerups.Add(tempReverseControlObject);
@@ -1107,7 +1107,7 @@ public class LevelGenerator : MonoBehaviour {
 		//If the line is longer than, wait more...
 		if (!isFirstPart) {
 			yield return new WaitForSeconds(1.5f + 
-                Mathf.FloorToInt((line.Length / 50)) * 0.02f);
+                Mathf.FloorToInt(line.Length / 50) * 0.02f);
 		}
 		Vector2[] uvs = new Vector2[line.Length];
 		
@@ -1155,7 +1155,7 @@ public class LevelGenerator : MonoBehaviour {
 		//If the line is longer than, wait more...
 		if (!isFirstPart) {
 			yield return new WaitForSeconds(1.5f + 
-                Mathf.FloorToInt((line.Length / 50)) * 0.02f);
+                Mathf.FloorToInt(line.Length / 50) * 0.02f);
 		}
 		
 		Vector2[] uvs = new Vector2[line.Length];
@@ -1191,9 +1191,9 @@ public class LevelGenerator : MonoBehaviour {
 			plane.renderer.material.mainTexture = mTextures[0];
 		
 		plane.transform.position += new Vector3(0.0f,
-			(float)(mPartOffset * 
+			mPartOffset * 
 				(mLine1[mLine1.Length - 1].y + 
-						15.0f)),
+						15.0f),
 			mZOffset);
 		
 		mCurrentObjects.Add(plane);
@@ -1409,13 +1409,13 @@ public class LevelGenerator : MonoBehaviour {
 		
 		if (!mPartSwitch) {
 			mTerrainPart2.transform.position = new Vector3(0.0f,
-				(float)(mPartOffset * 
-					(mLine1[mLine1.Length - 1].y + 15.0f)),
+				mPartOffset * 
+					(mLine1[mLine1.Length - 1].y + 15.0f),
 				mZOffset);
 		} else {
 			mTerrainPart1.transform.position = new Vector3(0.0f,
-				(float)(mPartOffset * 
-					(mLine1[mLine1.Length - 1].y + 15.0f)),
+				mPartOffset * 
+					(mLine1[mLine1.Length - 1].y + 15.0f),
 				mZOffset);
 		}
 		

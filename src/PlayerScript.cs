@@ -92,7 +92,7 @@ public class PlayerScript : MonoBehaviour {
 		mGameSceneScript.finger.SetActive (false);
 		mGameSceneScript.mSpeed = 1f;
 		yield return new WaitForSeconds (2.2f);
-		mGameEndedScript.EnableGameEnded((int)Mathf.CeilToInt(mGameSceneScript.mDistance));	
+		mGameEndedScript.EnableGameEnded(Mathf.CeilToInt(mGameSceneScript.mDistance));	
 	}
 
 

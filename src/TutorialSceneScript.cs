@@ -68,7 +68,7 @@ public class TutorialSceneScript : MonoBehaviour {
                         mRubSound.Stop();
             }
 
-            mDistanceText.text = Mathf.CeilToInt((mDistance)).ToString();
+            mDistanceText.text = Mathf.CeilToInt(mDistance).ToString();
 
             if (transform.position.y - initialTransformY >= 15f) {
                 initialTransformY = transform.position.y;

@@ -485,7 +485,7 @@ public class GameSceneScript : MonoBehaviour {
 	public IEnumerator doubleFaTrigger(){
 
 		m2ndPlayer.transform.position = Player.transform.position;
-		m2ndPlayer.gameObject.transform.parent = Player.transform;
+		m2ndPlayer.transform.parent = Player.transform;
 		m2ndPlayer.transform.renderer.enabled = true;
 		m2ndPlayer.collider2D.enabled = true;
 		Player.transform.localPosition += new Vector3(-1f,0,0);

@@ -288,7 +288,7 @@ public class TutorialPlayerScript : MonoBehaviour {
         yield return new WaitForSeconds(2f);
         mTutorialSceneScript.mIsStarted = true;
 
-        mPlayerTween.from = new Vector3(gameObject.transform.localPosition.x, gameObject.transform.localPosition.y, gameObject.transform.localPosition.z);
+        mPlayerTween.from = gameObject.transform.localPosition;
         mPlayerTween.to = new Vector3(1.2f, -1f, gameObject.transform.localPosition.z);
         mPlayerTween.ResetToBeginning();
         mPlayerTween.PlayForward();

@@ -60,10 +60,10 @@ public class TutorialState : MonoBehaviour {
         mTutorialPlayerScript.mTutorialSceneScript.mSpeed = speed;
         mTutorialPlayerScript.mTutorialSceneScript.mDistance = distance;
         mTutorialPlayerScript.mTutorialSceneScript.mDistanceText.text = Mathf.CeilToInt(distance).ToString();
-        mTutorialPlayerScript.transform.localPosition = new Vector3(playerPosition.x, playerPosition.y, playerPosition.z);
-        mTutorialPlayerScript.mTutorialSceneScript.transform.position = new Vector3(mainObjPosition.x, mainObjPosition.y, mainObjPosition.z);
+        mTutorialPlayerScript.transform.localPosition = playerPosition;
+        mTutorialPlayerScript.mTutorialSceneScript.transform.position = mainObjPosition;
         mTutorialPlayerScript.collider2D.enabled = true;
         mTutorialPlayerScript.transform.renderer.enabled = true;
-        mTutorialPlayerScript.Finger.transform.localPosition = new Vector3(fingerPosition.x, fingerPosition.y, fingerPosition.z);
+        mTutorialPlayerScript.Finger.transform.localPosition = fingerPosition;
     }
 }
